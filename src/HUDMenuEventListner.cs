@@ -172,6 +172,7 @@ public class HUDMenuEventListner : MonoBehaviour{
 		leftindiTween=btnleftIndiOff.GetComponent<TweenScale>();
 		rightindiTween=btnrightIndiOff.GetComponent<TweenScale>();
 		engineTween=btnengineOff.GetComponent<TweenScale>();
+		ini_Status();
 		ini_bttns();
 		if(Constants.GameMode!=Constants.GAME_MODE.TUTORIAL)
 		{

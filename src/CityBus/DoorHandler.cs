@@ -18,13 +18,6 @@ namespace CityBus
 
         public void SetOpenState(bool newOpenState)
         {
-            // Linked doors call each other, but the isOpened check does not stop the recursion;
-            // two doors that reference each other would overflow the stack.
-            if (otherDoor)
-            {
-                otherDoor.SetOpenState(newOpenState);
-            }
-
             if (newOpenState != isOpened)
             {
                 if (newOpenState)
@@ -40,6 +33,13 @@ namespace CityBus
                 // Set immediately, so IsOpened reports the target state while the door is still
                 // moving.
                 isOpened = newOpenState;
+
+                // Linked doors call each other; this door's state is already set, so the call
+                // coming back stops here.
+                if (otherDoor)
+                {
+                    otherDoor.SetOpenState(newOpenState);
+                }
             }
         }
 
@@ -49,14 +49,14 @@ namespace CityBus
             Vector3 beforeAngles = new Vector3(0, oldValue, 0);
             Vector3 afterAngles = new Vector3(0, newValue, 0);
 
-            // The animation lasts about one second, and since t stays below 1 it never lands
-            // exactly on newValue.
+            // The animation lasts about one second and ends exactly on newValue.
             while (t < 1)
             {
                 transform.localEulerAngles = Vector3.Lerp(beforeAngles, afterAngles, t);
                 t += Time.deltaTime;
                 yield return null;
             }
+            transform.localEulerAngles = afterAngles;
         }
     }
 }

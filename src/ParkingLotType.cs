@@ -1,0 +1,8 @@
+public class ParkingLotType
+{
+    public enum ParkingType
+    {
+        Forward,
+        Reverse
+    }
+}
