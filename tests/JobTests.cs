@@ -89,7 +89,7 @@ public class JobTests : SceneTest
         Assert.Equal(GameManager.GameState.GAMEPLAY, State);
         Engine.Run(0.6f);
         Assert.Equal(GameManager.GameState.LEVELCOMPLETE, State);
-        Assert.Equal("levelSuccess", GameObject.Find("SoundManager").GetComponent<SoundManager>().effects.clip.name);
+        Assert.Equal("levelSuccess", SoundManager.Instance.effects.clip.name);
         Assert.False(HUDMenuEventListner.leftindi);
         Assert.True(scene.bus.GetComponent<Rigidbody>().isKinematic && scene.bus.GetComponent<VehicleAudio>().muted);
         Assert.False(Hud.gameObject.activeSelf);
@@ -267,7 +267,7 @@ public class JobTests : SceneTest
         Engine.Run(1);
         Assert.Equal("GO!", Hud.countDown.text);
         Assert.True(WheelControllerGenericNew.curStatus.engine);
-        Assert.Equal("vehicleStart", GameObject.Find("SoundManager").GetComponent<SoundManager>().effects.clip.name);
+        Assert.Equal("vehicleStart", SoundManager.Instance.effects.clip.name);
         Engine.Run(1.6f);
         Assert.True(scene.hud.cameraController.smoothFollow.followVelocity);
         Assert.Equal("", Hud.countDown.text);
@@ -321,7 +321,7 @@ public class JobTests : SceneTest
         Engine.Run(3);
         Assert.True(scene.coins.coins < 100);
         Assert.Equal(CityConstants.brakeFailMessage + " -10", Hud.MinusXPLbl.text);
-        Assert.Equal("hardBrakes", GameObject.Find("SoundManager").GetComponent<SoundManager>().effects.clip.name);
+        Assert.Equal("hardBrakes", SoundManager.Instance.effects.clip.name);
         Hud.onReleaseBrake();
 
         Hud.onClickFwdDrive();
@@ -335,7 +335,7 @@ public class JobTests : SceneTest
     {
         Ready();
         VehicleVisuals visuals = Vehicle.GetComponent<VehicleVisuals>();
-        SoundManager sound = GameObject.Find("SoundManager").GetComponent<SoundManager>();
+        SoundManager sound = SoundManager.Instance;
         Hud.onClickHorn();
         Assert.True(sound.hornSource.isPlaying);
         Hud.onReleaseHorn();
@@ -396,7 +396,7 @@ public class JobTests : SceneTest
         Assert.Equal(GameManager.GameState.PAUSED, State);
         Assert.Equal(0, Time.timeScale);
         Assert.True(Vehicle.GetComponent<VehicleAudio>().muted);
-        Assert.Equal("buttonClick", GameObject.Find("SoundManager").GetComponent<SoundManager>().effects.clip.name);
+        Assert.Equal("buttonClick", SoundManager.Instance.effects.clip.name);
         float time = Time.time;
         Engine.Run(1);
         Assert.Equal(time, Time.time);
