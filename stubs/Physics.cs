@@ -40,6 +40,7 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
+        // Takes part in raycasts and triggers.
         internal bool Working => this && enabled && gameObject.activeInHierarchy;
 
         // Half the size of the world-aligned box that holds the turned box.
@@ -68,7 +69,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = new RaycastHit { distance = float.MaxValue };
-            foreach (BoxCollider box in Engine.Active<BoxCollider>().Where(b => b.enabled))
+            foreach (BoxCollider box in Engine.Active<BoxCollider>().Where(b => b.Working))
             {
                 Quaternion back = Quaternion.Inverse(box.transform.rotation);
                 Vector3 o = back * (ray.origin - box.WorldCenter), d = back * ray.direction;
@@ -105,7 +106,7 @@ namespace UnityEngine
                     body.transform.position += body.velocity * dt;
             }
 
-            List<BoxCollider> boxes = Engine.Active<BoxCollider>().Where(b => b.enabled).ToList();
+            List<BoxCollider> boxes = Engine.Active<BoxCollider>().Where(b => b.Working).ToList();
             HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
             foreach (BoxCollider trigger in boxes.Where(b => b.isTrigger))
                 foreach (BoxCollider other in boxes.Where(b => !b.isTrigger && b.gameObject != trigger.gameObject))
