@@ -106,6 +106,7 @@ public class HUDMenuEventListner : MonoBehaviour{
     Rigidbody targetRB = null;
 
     float brakesBarFillAmount;
+    bool brakesPenaltyTaken;
 
     public Transform rpmNeedle;
 
@@ -275,10 +276,10 @@ public class HUDMenuEventListner : MonoBehaviour{
 		if (UserPrefs.accelerometerFactor == 1) {
 
 			// Tilt has a dead zone. Any |x| up to 0.2 gives straight ahead. Beyond it the output
-			// is x*1.5, so x = 0.5 gives 0.75 and x = 0.8 gives 1.2.
+			// is x*1.5 up to full lock, so x = 0.5 gives 0.75 and x = 0.8 gives 1.
 			if(Input.acceleration.x*2 < -0.4f || Input.acceleration.x*2>0.4f)
             {
-				steerPressedTime=Input.acceleration.x*1.5f;
+				steerPressedTime=Mathf.Clamp(Input.acceleration.x*1.5f, -1, 1);
 			}
 			else{
 				steerPressedTime= 0;
@@ -337,7 +338,6 @@ public class HUDMenuEventListner : MonoBehaviour{
 
 
 		// Values outside [-1, 1] are not passed on, and steerInput keeps whatever it held before.
-		// Strong tilt (|x| > 2/3) can produce such values.
 		if (steerPressedTime >= -1 && steerPressedTime <= 1)
         {
             target.steerInput = steerPressedTime;
@@ -613,6 +613,10 @@ public class HUDMenuEventListner : MonoBehaviour{
 			hazard=!hazard;
 			btnHazardON.SetActive(hazard);
 			btnHazardOFF.SetActive(!hazard);
+			WheelControllerGenericNew.curStatus.isHazard=hazard;
+			btnhazardOn.SetActive(hazard);
+			btnhazardOff.SetActive(!hazard);
+			target.GetComponent<VehicleVisuals>().SetHazardIndicators(hazard);
 		}
 
 		btnleftIndiOn.SetActive(leftindi);
@@ -652,7 +656,10 @@ public class HUDMenuEventListner : MonoBehaviour{
 			hazard=!hazard;
 			btnHazardON.SetActive(hazard);
 			btnHazardOFF.SetActive(!hazard);
-			
+			WheelControllerGenericNew.curStatus.isHazard=hazard;
+			btnhazardOn.SetActive(hazard);
+			btnhazardOff.SetActive(!hazard);
+			target.GetComponent<VehicleVisuals>().SetHazardIndicators(hazard);
 		}
 		btnrightIndiOn.SetActive(rightindi);
 		btnrightIndiOff.SetActive(!rightindi);
@@ -1296,12 +1303,15 @@ public class HUDMenuEventListner : MonoBehaviour{
                 else
                 {
                     brakesBarFillAmount = 0;
+                    brakesPenaltyTaken = false;
                 }
 
-                // After the bar is full it is held at 1. The coin deduction and the sound then
-                // repeat every frame until the brake is released or the speed drops.
-                if (brakesBarFillAmount > 0.99f)
+                // When the bar fills it is set to 1, and the coin deduction and the sound come
+                // once. They come again only after the bar empties: the brake is released or the
+                // speed drops.
+                if (brakesBarFillAmount > 0.99f && !brakesPenaltyTaken)
                 {
+                    brakesPenaltyTaken = true;
                     CityBus.BusConductor.instance.busController.coinsHandler.DeductCoins(CityBus.CityConstants.brakeFailPenalty, CityBus.CityConstants.brakeFailMessage);
                     brakesBarFillAmount = 1;
                     if (UserPrefs.isSound)
@@ -1314,11 +1324,12 @@ public class HUDMenuEventListner : MonoBehaviour{
             else
             {
                 brakesBarFillAmount = 0;
+                brakesPenaltyTaken = false;
             }
             
             brakesBar.fillAmount = brakesBarFillAmount;
         }
-        else
+        else if (target)
         {
             // The Rigidbody is looked up the first time and cached. The bar starts empty until it
             // is found.
@@ -1426,7 +1437,7 @@ public class HUDMenuEventListner : MonoBehaviour{
 
     public void decreaseDistance()
     {
-        if (cameraController.smoothFollow.height > 1)
+        if (cameraController.smoothFollow.distance > 1)
         {
             cameraController.smoothFollow.distance--;
             d.text = "" + cameraController.smoothFollow.distance;
@@ -1441,7 +1452,7 @@ public class HUDMenuEventListner : MonoBehaviour{
 
     public void decreaseRatio()
     {
-        if (cameraController.smoothFollow.height > 1)
+        if (cameraController.smoothFollow.viewHeightRatio > 0.05f)
         {
             cameraController.smoothFollow.viewHeightRatio -= 0.05f;
             r.text = "" + cameraController.smoothFollow.viewHeightRatio;

@@ -192,6 +192,11 @@ namespace UnityEngine
             Engine.Invoke(this, methodName, time);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            Engine.CancelInvoke(this, methodName);
+        }
+
         public void StartCoroutine(IEnumerator routine)
         {
             Engine.StartCoroutine(this, routine);
@@ -382,6 +387,11 @@ namespace UnityEngine
         public static float MoveTowards(float current, float target, float maxDelta)
         {
             return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
+        }
+
+        public static float Clamp(float value, float min, float max)
+        {
+            return Math.Clamp(value, min, max);
         }
 
         public static int Max(int a, int b)

@@ -319,7 +319,7 @@ public class JobTests : SceneTest
         Hud.onReleaseAccelerateForward();
         Hud.onPressBrake(true);
         Engine.Run(3);
-        Assert.True(scene.coins.coins < 100);
+        Assert.Equal(100 - CityConstants.brakeFailPenalty, scene.coins.coins);
         Assert.Equal(CityConstants.brakeFailMessage + " -10", Hud.MinusXPLbl.text);
         Assert.Equal("hardBrakes", SoundManager.Instance.effects.clip.name);
         Hud.onReleaseBrake();
@@ -464,7 +464,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void CameraTuning_ChangesTheValueAndShowsIt_NotBelowHeightOne()
+    public void CameraTuning_ChangesTheValueAndShowsIt_NotBelowItsFloor()
     {
         Start(0.1f);
         VehicleCameraController.SmoothFollow follow = Hud.cameraController.smoothFollow;
@@ -481,11 +481,11 @@ public class JobTests : SceneTest
         Hud.decreaseRatio();
         Assert.Equal(0.5f, follow.viewHeightRatio, 4);
 
-        follow.height = 1;
+        (follow.height, follow.distance, follow.viewHeightRatio) = (1, 1, 0.05f);
         Hud.decreaseHeight();
         Hud.decreaseDistance();
         Hud.decreaseRatio();
-        Assert.Equal((1f, 10f, 0.5f), (follow.height, follow.distance, (float)Math.Round(follow.viewHeightRatio, 4)));
+        Assert.Equal((1f, 1f, 0.05f), (follow.height, follow.distance, follow.viewHeightRatio));
     }
 
     [Fact]

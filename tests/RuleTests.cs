@@ -1,4 +1,5 @@
 using System.Linq;
+using EVP;
 using UnityEngine;
 using Xunit;
 
@@ -51,7 +52,7 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
-    public void Tilt_HasADeadZone_AndTooStrongATiltIsNotPassedOn_TheWheelSteersDirectly()
+    public void Tilt_HasADeadZone_AndAStrongTiltGivesFullLock_TheWheelSteersDirectly()
     {
         UserPrefs.accelerometerFactor = 1;
         Ready();
@@ -64,7 +65,7 @@ public class RuleTests : SceneTest
         Assert.Equal(1, WheelControllerGenericNew.curStatus.turn);
         Input.acceleration = new Vector3(0.8f, 0, 0);
         Engine.Run(0.1f);
-        Assert.Equal(0.75f, Vehicle.steerInput, 4);
+        Assert.Equal(1, Vehicle.steerInput);
 
         UserPrefs.accelerometerFactor = 0;
         Hud.steeringWheel.angle = -180;
@@ -104,8 +105,14 @@ public class RuleTests : SceneTest
         Hud.onClickHazard();
         Assert.True(HUDMenuEventListner.hazard && !HUDMenuEventListner.rightindi && !Hud.btnrightIndiOn.activeSelf);
         Hud.onClickLeftIndi();
+        VehicleVisuals visuals = Vehicle.GetComponent<VehicleVisuals>();
         Assert.True(HUDMenuEventListner.leftindi && !HUDMenuEventListner.hazard && !Hud.btnHazardON.activeSelf);
+        Assert.False(WheelControllerGenericNew.curStatus.isHazard || Hud.btnhazardOn.activeSelf || visuals.hazardIndicators);
         Hud.onClickLeftIndi();
         Assert.Equal((0, -1), (WheelControllerGenericNew.curStatus.indi, WheelControllerGenericNew.curStatus.lastIndi));
+        Hud.onClickHazard();
+        Assert.True(WheelControllerGenericNew.curStatus.isHazard && visuals.hazardIndicators);
+        Hud.onClickRightIndi();
+        Assert.False(WheelControllerGenericNew.curStatus.isHazard || visuals.hazardIndicators);
     }
 }

@@ -92,7 +92,8 @@ namespace CityBus
             crashSparks.transform.position = onWorldPosition;
             crashSparks.Play();
 
-            // A pending Invoke from an earlier crash can cut a newer burst short.
+            // A pending Invoke from an earlier crash is cancelled so it cannot cut this burst short.
+            CancelInvoke("DisableSparks");
             Invoke("DisableSparks", 2f);
         }
         void DisableSparks () {
