@@ -540,7 +540,7 @@ public class HUDMenuEventListner : MonoBehaviour{
 
         lights[lightsposition - 1].SetActive(true);
 
-        target.GetComponent<VehicleVisuals>().EnableHeadLights(lightsposition > 1 ? true : false, lightsposition);
+        target.GetComponent<VehicleVisuals>().EnableHeadLights(lightsposition > 1, lightsposition);
         
     }
 
@@ -1082,7 +1082,7 @@ public class HUDMenuEventListner : MonoBehaviour{
 	
 	void ini_Status(){
 
-		org = new Vector3(msgPanel.transform.localPosition.x, msgPanel.transform.localPosition.y,msgPanel.transform.localPosition.z);
+		org = msgPanel.transform.localPosition;
 		
 		leftindi = false;
 		rightindi = false;
@@ -1149,7 +1149,7 @@ public class HUDMenuEventListner : MonoBehaviour{
 			PlusXPLbl.enabled=false;
 			MinusXPLbl.enabled=true;
 
-			MinusXPLbl.text=msg + "";
+			MinusXPLbl.text=msg;
 			
 			msgPanel.alpha=1;
 			MoveLabel();
@@ -1166,7 +1166,7 @@ public class HUDMenuEventListner : MonoBehaviour{
 		MinusXPLbl.enabled=false;
 		PlusXPLbl.enabled=true;
 
-		PlusXPLbl.text=msg + "";
+		PlusXPLbl.text=msg;
 		
 		msgPanel.GetComponent<UIWidget>().alpha = 1;
 		msgPanel.alpha=1;
@@ -1342,7 +1342,7 @@ public class HUDMenuEventListner : MonoBehaviour{
     {
         if (rpmNeedle)
         {
-            rpmNeedle.localEulerAngles = new Vector3(0, 0, -1*newValue);
+            rpmNeedle.localEulerAngles = new Vector3(0, 0, -newValue);
         }
         
     }

@@ -22,7 +22,6 @@ namespace CityBus
 
         public bool ResetBusOuterRaycastedGroundPositions()
         {
-            bool RaycastedAllPositions = true;
             RaycastHit hit;
 
             Ray ray = new Ray();
@@ -43,13 +42,11 @@ namespace CityBus
                 {
                     // Stops at the first miss; callers must treat a false result as "positions
                     // unusable", not partially filled.
-                    RaycastedAllPositions = false;
-
-                    return RaycastedAllPositions;
+                    return false;
                 }
             }
 
-            return RaycastedAllPositions;
+            return true;
         }
 
         /// <summary>
@@ -62,7 +59,7 @@ namespace CityBus
             {
                 // The first outer point whose forward faces the passenger wins, so the order of
                 // busOuterTransforms decides ties.
-                if (Vector3.Dot(busOuterTransforms[i].forward, (passenger.transform.position - busOuterTransforms[i].transform.position).normalized) > 0f)
+                if (Vector3.Dot(busOuterTransforms[i].forward, (passenger.transform.position - busOuterTransforms[i].position).normalized) > 0f)
                 {
                     switch (i)
                     {

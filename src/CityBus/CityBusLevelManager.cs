@@ -116,7 +116,7 @@ namespace CityBus
                     UserPrefs.isNewEpisodeUnlocked = true;
                     // After increment, this stores currentEpisode + 1, e.g. moving from episode 1
                     // to 2 stores 3.
-                    UserPrefs.unlockedEpisodeNumber = (UserPrefs.currentEpisode) + 1;
+                    UserPrefs.unlockedEpisodeNumber = UserPrefs.currentEpisode + 1;
 
                   
                 }
