@@ -3,8 +3,8 @@ using UnityEngine;
 namespace CityBus
 {
     /// <summary>
-    /// Every comment below rests on the rays cast from busOuterTransforms; the five-entry layout is
-    /// assumed by GetPathForPassenger.
+    /// Finds the ground below each of busOuterTransforms by a ray cast down; GetPathForPassenger
+    /// assumes five of them.
     /// </summary>
     [RequireComponent(typeof(Rigidbody))]
     public class BusController : MonoBehaviour
